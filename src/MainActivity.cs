@@ -23,11 +23,11 @@ namespace PhotoR
     /// Orientation and screen size changes are handled here, so rotating does not recreate the
     /// activity and OnCreate runs once per launch.
     /// </summary>
-    [Activity(Theme = "@style/MyTheme", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
+    [Activity(MainLauncher = true, Theme = "@style/MyTheme", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class MainActivity : Activity
     {
         const int PERMISSION_REQUEST_CODE = 24583;
-        const int IMAGE_PICK_RESULT_CODE = 24583;
+        internal const int IMAGE_PICK_RESULT_CODE = 24583;
 
         bool isSingleTapFired = false;
 
