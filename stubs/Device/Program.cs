@@ -33,11 +33,10 @@ while (!main.IsFinishing && (line = Console.ReadLine()) != null)
             View view = Find(main.Content, words.ElementAtOrDefault(1));
             if (view is ListView && words.Length > 2) view = ((ListView)view).Children.ElementAtOrDefault(int.Parse(words[2]));
             if (view == null) { Console.WriteLine("no such view"); continue; }
-            main.Touched = view;
-            Touch(540, 960, 540, 960);
+            Touch(view, 540, 540);
             break;
         case "swipe":
-            Touch(words[1] == "left" ? 900 : 180, 960, words[1] == "left" ? 180 : 900, 960);
+            Touch(null, words[1] == "left" ? 900 : 180, words[1] == "left" ? 180 : 900);
             break;
         case "type":
             if (Find(main.Content, words.ElementAtOrDefault(1)) is TextView field) field.Text = string.Join(" ", words.Skip(2));
@@ -88,11 +87,13 @@ void Stop()
     Console.WriteLine("app: stopped");
 }
 
-void Touch(float x1, float y1, float x2, float y2)
+// A finger down at x1 and up at x2 100 ms later; the view under it is clicked.
+void Touch(View target, float x1, float x2)
 {
     time += 1000;
-    main.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, x1, y1, time));
-    main.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x2, y2, time + 100));
+    main.Touched = target;
+    main.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, x1, 960, time));
+    main.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x2, 960, time + 100));
 }
 
 View Find(View v, string id) =>
