@@ -186,14 +186,13 @@ namespace Android.Content
             ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE", ExtraStream = "android.intent.extra.STREAM",
             ExtraIntent = "android.intent.extra.INTENT", ExtraTitle = "android.intent.extra.TITLE";
         Dictionary<string, object> extras = new Dictionary<string, object>();
-        ActivityFlags flags;
         public Intent(string action = null, Android.Net.Uri uri = null) { Action = action; Data = uri; }
         public string Action { get; }
         public Android.Net.Uri Data { get; set; }
         public ClipData ClipData { get; set; }
         public string Type { get; private set; }
         public Intent SetType(string type) { Type = type; return this; }
-        public Intent AddFlags(ActivityFlags flags) { this.flags |= flags; return this; }
+        public Intent AddFlags(ActivityFlags flags) => this;
         public Intent PutExtra(string name, bool value) { extras[name] = value; return this; }
         public Intent PutParcelableArrayListExtra(string name, IList<IParcelable> value) { extras[name] = value; return this; }
         public static Intent CreateChooser(Intent target, string title) => new Intent(ActionChooser) { extras = { [ExtraIntent] = target, [ExtraTitle] = title } };
@@ -388,21 +387,19 @@ namespace Android.Views
 
         public bool OnTouchEvent(MotionEvent e)
         {
-            if (e.Action == MotionEventActions.Down) { down = e; return listener.OnDown(e); }
+            if (e.Action == MotionEventActions.Down) { down = e; return true; }
             float dx = e.GetX() - down.GetX(), dy = e.GetY() - down.GetY(), seconds = Math.Max(1, e.EventTime - down.EventTime) / 1000f;
             return dx * dx + dy * dy < 64 ? listener.OnSingleTapUp(e) : listener.OnFling(down, e, dx / seconds, dy / seconds);
         }
 
         public interface IOnGestureListener
         {
-            bool OnDown(MotionEvent e);
             bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY);
             bool OnSingleTapUp(MotionEvent e);
         }
 
         public class SimpleOnGestureListener : Java.Lang.Object, IOnGestureListener
         {
-            public virtual bool OnDown(MotionEvent e) => false;
             public virtual bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY) => false;
             public virtual bool OnSingleTapUp(MotionEvent e) => false;
         }
@@ -410,8 +407,7 @@ namespace Android.Views
 
     public class View : Java.Lang.Object
     {
-        public View(Context context) { Context = context; }
-        public Context Context { get; }
+        public View(Context context) { }
         public int Id { get; set; }
         public ViewGroup Parent { get; internal set; }
         public Java.Lang.Object Tag { get; set; }
@@ -436,7 +432,7 @@ namespace Android.Views
 
         public class LayoutParams : Java.Lang.Object
         {
-            public const int MatchParent = -1, WrapContent = -2;
+            public const int MatchParent = -1;
             public LayoutParams(int width, int height) { Width = width; Height = height; }
             public int Width { get; set; }
             public int Height { get; set; }

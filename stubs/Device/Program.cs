@@ -39,7 +39,7 @@ while (!main.IsFinishing && (line = Console.ReadLine()) != null)
             Touch(null, words[1] == "left" ? 900 : 180, words[1] == "left" ? 180 : 900);
             break;
         case "type":
-            if (Find(main.Content, words.ElementAtOrDefault(1)) is TextView field) field.Text = string.Join(" ", words.Skip(2));
+            if (Find(main.Content, words.ElementAtOrDefault(1)) is EditText field) field.Text = string.Join(" ", words.Skip(2));
             else { Console.WriteLine("no such field"); continue; }
             break;
         case "grant":

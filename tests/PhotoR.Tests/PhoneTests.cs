@@ -69,9 +69,10 @@ public class PhoneTests
     }
 
     [Fact]
-    public void ResizeShrinksThePickedPhotosAndACancelKeepsTheBatch()
+    public void ResizeShrinksThePickedPhotosAndACancelOrAnotherScreenKeepsTheBatch()
     {
-        string[] steps = Steps(Phone("grant", "tap btnPick", "ok " + Photo("a.jpg") + " " + Photo("b.jpg"), "tap btnPick", "cancel"));
+        string[] steps = Steps(Phone("grant", "tap btnPick", "ok " + Photo("a.jpg") + " " + Photo("b.jpg"), "tap btnPick", "cancel",
+            Menu, "tap drawerListView 1", Menu, "tap drawerListView 0"));
         Assert.Contains("intent: android.intent.action.GET_CONTENT image/* android.intent.extra.ALLOW_MULTIPLE=True", steps[2]);
         Assert.Equal(new SKSizeI(100, 50), Shrunk("a.jpg"));
         Assert.Equal(new SKSizeI(100, 50), Shrunk("b.jpg"));
@@ -79,6 +80,7 @@ public class PhoneTests
         string batch = "txtTamanho \"(2) " + source.Converte() + " -> " + shrunk.Converte() + "\"";
         Assert.Contains(batch, steps[3]);
         Assert.Contains(batch, steps[5]);
+        Assert.Contains(batch, steps[9]);
     }
 
     [Fact]
