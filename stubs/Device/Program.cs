@@ -19,7 +19,7 @@ Activity main = (Activity)Activator.CreateInstance(types.First(t => t.GetCustomA
 main.Create();
 main.FragmentManager.ExecutePendingTransactions();
 main.Resume();
-Print(main.Content, "screen:");
+Screen();
 long time = 0;
 string line;
 while (!main.IsFinishing && (line = Console.ReadLine()) != null)
@@ -62,7 +62,6 @@ while (!main.IsFinishing && (line = Console.ReadLine()) != null)
                 if (uris.Length > 1) data.ClipData = new ClipData { Items = uris.Select(u => new ClipData.Item(u)).ToList() };
             }
             waiting(words[0] == "ok" ? Result.Ok : Result.Canceled, data);
-            main.FragmentManager.ExecutePendingTransactions();
             main.Resume();
             break;
         case "back":
@@ -75,7 +74,7 @@ while (!main.IsFinishing && (line = Console.ReadLine()) != null)
     main.FragmentManager.ExecutePendingTransactions();
     // An activity started for a result stops the app until it is answered.
     if (Host.Waiting != null && main.Resumed) Stop();
-    if (!main.IsFinishing) Print(main.Content, "screen:");
+    if (!main.IsFinishing) Screen();
 }
 if (main.Resumed) Stop();
 main.Destroy();
@@ -99,15 +98,16 @@ void Touch(View target, float x1, float x2)
 View Find(View v, string id) =>
     v.Visibility != ViewStates.Visible ? null : v.Id != 0 && Host.Name(v.Id) == id ? v : (v as ViewGroup)?.Children.Select(c => Find(c, id)).FirstOrDefault(c => c != null);
 
+void Screen()
+{
+    Console.WriteLine("screen:");
+    Print(main.Content, "");
+}
+
 // Each shown view with an id, indented by depth, with its text or drawable; list rows under their list.
 void Print(View v, string indent)
 {
     if (v.Visibility != ViewStates.Visible) return;
-    if (indent == "screen:")
-    {
-        Console.WriteLine(indent);
-        indent = "";
-    }
     if (v.Id != 0)
     {
         Console.WriteLine(indent + "  " + Host.Name(v.Id) + (v is TextView t ? " \"" + t.Text + "\"" : v is ImageView i ? " " + i.Drawable : ""));
