@@ -74,8 +74,9 @@ namespace Android.Runtime
         static Assembly App => Application.Context.GetType().Assembly;
         static Type Designer => App.GetType(App.GetCustomAttribute<ResourceDesignerAttribute>().FullName);
 
+        internal static string Permissions => Storage + "/permissions";
         internal static string Permission(string name) =>
-            File.Exists(Storage + "/permissions") ? File.ReadLines(Storage + "/permissions").LastOrDefault(l => l.StartsWith(name + " "))?.Split(' ')[1] : null;
+            File.Exists(Permissions) ? File.ReadLines(Permissions).LastOrDefault(l => l.StartsWith(name + " "))?.Split(' ')[1] : null;
         internal static void Start(Intent intent, Action<Result, Intent> result) { Console.WriteLine("intent: " + intent); Waiting = result; }
         internal static string Name(int id) => Designer.GetNestedTypes().SelectMany(t => t.GetFields()).First(f => (int)f.GetValue(null) == id).Name;
         internal static int Id(string name) => (int)Designer.GetNestedType("Id").GetField(name).GetValue(null);

@@ -25,7 +25,7 @@ namespace Android.Support.V4.App
             Host.Asking = granted =>
             {
                 Permission answer = granted ? Permission.Granted : Permission.Denied;
-                File.AppendAllLines(Host.Storage + "/permissions", permissions.Select(p => p + " " + answer));
+                File.AppendAllLines(Host.Permissions, permissions.Select(p => p + " " + answer));
                 activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => answer).ToArray());
             };
         }
