@@ -50,8 +50,9 @@ namespace PhotoR
         protected override void OnResume()
         {
             base.OnResume();
-            // On every resume the title is set back to Resize, whichever screen is showing.
-            TxtActionBar.Text = GetString(Resource.String.Resize);
+            // The title starts as Resize; after that, the screen chosen from the menu sets its own.
+            if (string.IsNullOrEmpty(TxtActionBar.Text))
+                TxtActionBar.Text = GetString(Resource.String.Resize);
         }
 
         protected override void OnCreate(Bundle bundle)
@@ -130,8 +131,8 @@ namespace PhotoR
         }
 
         /// <summary>
-        /// This runs on ad close, error and app exit, and again from OnStop and OnDestroy, so it
-        /// can run more than once for the same ad.
+        /// This runs on ad close, error and app exit, and again from OnStop and OnDestroy; the
+        /// first run destroys the ad and drops it, so the later runs do nothing.
         /// </summary>
         private void TerminaAd()
         {
@@ -143,6 +144,7 @@ namespace PhotoR
                 MyAd.Close -= MyAd_Close;
                 MyAd.AppExit -= MyAd_AppExit;
                 MyAd.Destroy();
+                MyAd = null;
             }
         }
 
@@ -244,9 +246,17 @@ namespace PhotoR
         void FnMenuSelected(string option)
         {
 
+            // Without storage access there is no batch, so only Settings and Rate open.
+            if (((MyGlobals)Application.Context).Ff == null && (option == "resize" || option == "photos" || option == "share"))
+            {
+                Toast.MakeText(this, GetString(Resource.String.permissionrationale), ToastLength.Long).Show();
+                return;
+            }
+
             // The option is stored so the help panel shows the text for the current screen; share
-            // and rate also overwrite it.
-            Myoption = option;
+            // and rate open no screen, so they leave it.
+            if (option != "share" && option != "rate")
+                Myoption = option;
 
             switch (option)
             {
@@ -444,9 +454,9 @@ namespace PhotoR
 
         public override void OnBackPressed()
         {
-            // The ad is shown only if it has finished loading; back navigation goes ahead either
-            // way.
-            if (MyAd.IsReady) MyAd.DisplayAd();
+            // The ad is shown only if it is still there and has finished loading; back navigation
+            // goes ahead either way.
+            if (MyAd != null && MyAd.IsReady) MyAd.DisplayAd();
             base.OnBackPressed();
         }
 

@@ -60,10 +60,12 @@ public class PhoneTests
     [Fact]
     public void ADenyToastsTwiceAndTheNextStartGivesTheRationaleAndAsksAgain()
     {
-        string[] steps = Steps(Phone("deny"));
+        string[] steps = Steps(Phone("deny", Menu, "tap drawerListView 3", Menu, "tap drawerListView 1"));
         Assert.Contains("toast: Permissions --> Permission Denied", steps[1]);
         Assert.Contains("toast: PhotoR needs storage access", steps[1]);
         Assert.DoesNotContain("btnPick", steps[1]);
+        Assert.Contains("toast: PhotoR needs storage access", steps[3]);
+        Assert.Contains("toast: PhotoR needs storage access", steps[5]);
         string again = Phone();
         Assert.InRange(again.IndexOf("toast: PhotoR needs storage access"), 0, again.IndexOf("asks: android.permission.WRITE_EXTERNAL_STORAGE"));
     }

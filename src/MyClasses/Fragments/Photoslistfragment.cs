@@ -41,7 +41,8 @@ namespace PhotoR.MyClasses.Fragments
         {
             base.OnResume();
             // A new adapter on each resume re-reads the saved photos, picking up ones added while
-            // away.
+            // away; the one it replaces releases its images first.
+            imagelist.Adapter?.Dispose();
             imagelist.Adapter = new ImageAdapterPhotos(Activity);
             MyText.Text = imagelist.Adapter.Count.ToString() + " - " + GetString(Resource.String.ButtonMyPhotos_Text);
         }
