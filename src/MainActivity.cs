@@ -58,7 +58,7 @@ namespace PhotoR
         protected override void OnCreate(Bundle bundle)
         {
             //PERMISOS
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 //Checking Permission for WRITE_EXTERNAL_STORAGE
                 if (Application.Context.CheckSelfPermission(Manifest.Permission.WriteExternalStorage) != Permission.Granted)

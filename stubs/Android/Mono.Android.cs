@@ -93,7 +93,7 @@ namespace Android.OS
 {
     public class Bundle : Java.Lang.Object { }
     public interface IParcelable { }
-    public enum BuildVersionCodes { P = 28 }
+    public enum BuildVersionCodes { M = 23, P = 28 }
     public static class Build { public static class VERSION { public static BuildVersionCodes SdkInt => BuildVersionCodes.P; } }
 
     public static class Environment
