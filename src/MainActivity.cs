@@ -295,7 +295,7 @@ namespace PhotoR
                     {
                         StartActivity(intent);
                     }
-                    catch (ActivityNotFoundException e)
+                    catch (ActivityNotFoundException)
                     {
                         // The store app is tried first, then the Google Play web page, then the
                         // Amazon store page.
@@ -304,7 +304,7 @@ namespace PhotoR
                             Intent intent2 = new Intent(Intent.ActionView, Android.Net.Uri.Parse("http://play.google.com/store/apps/details?id=" + this.ApplicationContext.PackageName));
                             StartActivity(intent2);
                         }
-                        catch (ActivityNotFoundException e2)
+                        catch (ActivityNotFoundException)
                         {
                             Intent intent3 = new Intent(Intent.ActionView, Android.Net.Uri.Parse("http://www.amazon.com/gp/mas/dl/android?p=" + this.ApplicationContext.PackageName));
                             StartActivity(intent3);

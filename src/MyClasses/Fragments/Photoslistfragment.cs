@@ -28,7 +28,7 @@ namespace PhotoR.MyClasses.Fragments
             MyText = (TextView)view.FindViewById(Resource.Id.mytext);
             // Subscribed on every view creation and removed in OnDestroyView so handlers never
             // pile up.
-            BShare.Click += BShare_Click; ;
+            BShare.Click += BShare_Click;
             return view;
         }
 
