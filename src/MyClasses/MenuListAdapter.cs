@@ -17,7 +17,7 @@ namespace PhotoR.MyClasses
 	{
 		private Activity _context;
         private string[] _mnuText;
-        private int[] _mnuUrl;
+        private int[] _mnuImage;
         private readonly JavaList<View> views = new JavaList<View> ();
 		internal event Action<string> actionMenuSelected;
         Options[] _options;
@@ -26,7 +26,7 @@ namespace PhotoR.MyClasses
 		{
 			_context = context;
             _mnuText = strMnu;
-		    _mnuUrl = intImage;
+		    _mnuImage = intImage;
             _options = options;
         }
 
@@ -34,8 +34,7 @@ namespace PhotoR.MyClasses
 		{
             get
 			{
-				Options theResult = _options[position];
-				return theResult.ToString();
+				return _options[position].ToString();
 			}
 		}
 
@@ -83,7 +82,7 @@ namespace PhotoR.MyClasses
 			};
 
             holder.txtMnuText.Text = _mnuText[position];
-            holder.ivMenuImg.SetImageResource(_mnuUrl[position]);
+            holder.ivMenuImg.SetImageResource(_mnuImage[position]);
 			return view;
 		}
 
