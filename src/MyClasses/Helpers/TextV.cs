@@ -16,21 +16,21 @@ namespace PhotoR.MyClasses.Helpers
         /// <summary>
         /// Formats a byte count; for example 1536 gives "1.50 KB" and 0 gives an empty string.
         /// </summary>
-        public static string Converte(this int ii)
+        public static string Converte(this int bytes)
         {
-            if (ii == 0) return "";
-            double nint = ii;
+            if (bytes == 0) return "";
+            double size = bytes;
             string[] labels = { "B", "KB", "MB", "GB", "TB" };
             int index = 0;
             // Strictly greater, so exactly 1024 stays "1024.00 B"; beyond TB the index runs past
             // the labels.
-            while (nint > 1024)
+            while (size > 1024)
             {
-                nint = (nint / 1024);
+                size = (size / 1024);
                 index++;
             }
 
-            return nint.ToString("0.00 " + labels[index]);
+            return size.ToString("0.00 " + labels[index]);
         }
 
     }
